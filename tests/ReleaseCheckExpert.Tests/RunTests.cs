@@ -35,6 +35,9 @@ public class RunTests {
             "Screw.ipt: Property \"Stock Number\" is missing",
         }, rows);
         Assert.Contains(form.Controls.OfType<Label>(), l => l.Text == "4 errors, 2 warnings  —  3 documents checked");
+        Temp.All<Button>(form).Single(b => b.Text == "Copy").PerformClick();
+        Assert.StartsWith("Error\tTop.iam\tMissing references\tMissing reference: ", Clipboard.GetText());
+        Assert.Equal(6, Clipboard.GetText().Split(new[] { "\r\n" }, System.StringSplitOptions.RemoveEmptyEntries).Length);
 
         form.Close();
         ((Ctl)host.AddInsTab[1]).Execute();
