@@ -22,7 +22,7 @@ internal sealed class LicenseInfo {
 internal static class Licensing {
     public const int FreeRuns = 10;
     /// <summary>Points the license server elsewhere, for example at a stand-in on this machine.</summary>
-    public const string ServerVariable = "RELEASECHECK_LICENSE_SERVER";
+    private const string ServerVariable = "RELEASECHECK_LICENSE_SERVER";
     private const string DefaultServer = "https://license.releasecheck.example";
     private const string BuyPage = "https://buy.releasecheck.example";
 

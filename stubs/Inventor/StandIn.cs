@@ -94,7 +94,7 @@ public sealed class Doc : Document, Inventor.File {
 }
 
 /// <summary>One list class for the host's collections.</summary>
-public class Items<T> : List<T>, DocumentsEnumerator, FileDescriptorsEnumerator, PropertySets, CommandBars {
+public class Items<T> : List<T>, DocumentsEnumerator, FileDescriptorsEnumerator, PropertySets {
     IEnumerator DocumentsEnumerator.GetEnumerator() => GetEnumerator();
     IEnumerator FileDescriptorsEnumerator.GetEnumerator() => GetEnumerator();
 }

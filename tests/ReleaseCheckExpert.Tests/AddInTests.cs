@@ -15,7 +15,6 @@ public class AddInTests {
 
     [Fact]
     public void ButtonOpensOneWindow_AndHelpIsHandled() {
-        Temp.FreshLicense();
         using var host = new Host(new string[0]);
         host.Show();
         var button = (Ctl)host.AddInsTab[1];
