@@ -42,7 +42,21 @@ namespace ReleaseCheckExpert
             catch (Exception ex) { Log.Write("Inventor init failed: " + ex); }
         }
 
-        public void Deactivate() { }
+        public void Deactivate()
+        {
+            // Unloading lets go of the handlers, the window and the button definition, so loading
+            // again can define the button anew.
+            if (_button != null)
+            {
+                _button.OnExecute -= OnButton;
+                _button.OnHelp -= OnButtonHelp;
+                _button.Delete();
+                _button = null;
+            }
+            if (_form != null && !_form.IsDisposed) _form.Close();
+            _form = null;
+            _app = null;
+        }
 
         private void AddButton()
         {

@@ -54,6 +54,7 @@ namespace Inventor {
     public interface ButtonDefinition {
         event ButtonExecuteHandler OnExecute;
         event ButtonHelpHandler OnHelp;
+        void Delete();
     }
 
     public interface NameValueMap { }

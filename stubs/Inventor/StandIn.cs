@@ -143,6 +143,11 @@ public sealed class Ctl : CommandBar, CommandBarControl, ButtonDefinition, Comma
     public event ButtonHelpHandler OnHelp;
     public void Execute() => OnExecute?.Invoke(null);
 
+    /// <summary>Raised when the add-in deletes this button definition; the host then drops it.</summary>
+    public event Action Deleted;
+    public void Delete() => Deleted?.Invoke();
+    public bool Remove(CommandBarControl control) => _controls.Remove(control);
+
     /// <summary>Raises OnHelp and gives back the handling code that the add-in set, as text.</summary>
     public string Help() {
         HandlingCodeEnum code = HandlingCodeEnum.kEventNotHandled;

@@ -25,4 +25,21 @@ public class AddInTests {
         Assert.Equal("kEventHandled", button.Help());
         form.Close();
     }
+
+    [Fact]
+    public void Unloading_ClosesTheWindowAndDeletesTheButton_SoLoadingAgainWorks() {
+        using var host = new Host(new string[0]);
+        host.Show();
+        var old = (Ctl)host.AddInsTab[1];
+        old.Execute();
+        host.AddIn.Deactivate();
+        Assert.Empty(System.Windows.Forms.Application.OpenForms.OfType<MainForm>());
+        Assert.Equal(0, host.AddInsTab.Count);
+        old.Execute();
+        Assert.Empty(System.Windows.Forms.Application.OpenForms.OfType<MainForm>());
+
+        host.AddIn.Activate(host, false);
+        ((Ctl)host.AddInsTab[1]).Execute();
+        System.Windows.Forms.Application.OpenForms.OfType<MainForm>().Single().Close();
+    }
 }
