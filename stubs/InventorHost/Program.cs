@@ -24,7 +24,6 @@ public sealed class Host : Form, Inventor.Application, ApplicationAddInSite, Com
     public readonly AddInServer AddIn = new();
     public readonly Docs Docs = new();
     private readonly Bars _bars = new();
-    private readonly HashSet<string> _definitions = new();
     private readonly Label _status = new() { Dock = DockStyle.Bottom, Height = 28 };
 
     /// <summary>Opens each document given, the first as the active one, then loads the add-in.</summary>
@@ -61,10 +60,8 @@ public sealed class Host : Form, Inventor.Application, ApplicationAddInSite, Com
     public ButtonDefinition AddButtonDefinition(string displayName, string internalName, CommandTypesEnum classification, string clientId,
         string descriptionText, string toolTipText, stdole.IPictureDisp standardIcon, stdole.IPictureDisp largeIcon, ButtonDisplayEnum buttonDisplay)
     {
-        // As in Inventor, an internal name is defined once, until its definition is deleted.
-        if (!_definitions.Add(internalName)) throw new ArgumentException("A control definition named " + internalName + " exists already.");
         var button = new Ctl(internalName, displayName);
-        button.Deleted += () => { _definitions.Remove(internalName); AddInsTab.Remove(button); };
+        button.Deleted += () => AddInsTab.Remove(button);
         return button;
     }
 
