@@ -27,7 +27,7 @@ internal sealed class LicenseForm : Form {
         var title = new Label { Text = "License", Font = new Font("Segoe UI Semibold", 14f), AutoSize = true, Location = new Point(16, 12) };
         _state.SetBounds(18, 46, 464, 44);
 
-        var pricing = new Label { Text = $"Pro: $12 / month   or   $120 / year. Lite includes {10} free check runs.",
+        var pricing = new Label { Text = $"Pro: $12 / month   or   $120 / year. Lite includes {Licensing.FreeRuns} free check runs.",
             Location = new Point(18, 94), Size = new Size(464, 24), ForeColor = SystemColors.GrayText };
         var buy = new Button { Text = "Get Pro…", Location = new Point(18, 124), Size = new Size(110, 32) };
 
@@ -52,17 +52,17 @@ internal sealed class LicenseForm : Form {
             _msg.Text = text;
             // Only the message color reports success; the plan line is re-read afterwards.
             _msg.ForeColor = ok ? Color.SeaGreen : Color.Firebrick;
-            Refresh2();
+            RefreshState();
         };
-        deactivate.Click += (_, _) => { _msg.Text = Licensing.Deactivate(); _msg.ForeColor = SystemColors.GrayText; Refresh2(); };
-        Refresh2();
+        deactivate.Click += (_, _) => { _msg.Text = Licensing.Deactivate(); _msg.ForeColor = SystemColors.GrayText; RefreshState(); };
+        RefreshState();
     }
 
     /// <summary>
     /// Reads Licensing.Current twice, so summary and color reflect state at call time; a trial that
     /// has run out shows red.
     /// </summary>
-    private void Refresh2() {
+    private void RefreshState() {
         _state.Text = Licensing.Current.Summary;
         _state.ForeColor = Licensing.Current.Kind == LicenseKind.TrialOver ? Color.Firebrick : SystemColors.ControlText;
     }
