@@ -82,19 +82,19 @@ namespace ReleaseCheckExpert
                 foreach (CommandBar bar in bars)
                 {
                     if (bar.Type != CommandBarTypeEnum.kMenuBarType) continue;
-                    CommandBarControls add = null;
+                    CommandBarControls addInsTab = null;
                     foreach (CommandBarControl c in bar.Controls)
                         if (string.Equals(c.InternalName, "AddInsTab", StringComparison.OrdinalIgnoreCase))
-                            add = c.Controls;
-                    if (add == null) continue;
+                            addInsTab = c.Controls;
+                    if (addInsTab == null) continue;
 
                     // Activating again must not add a second copy. COM collections are 1-based, so
                     // the loop runs from 1 to Count.
                     bool have = false;
-                    for (int i = 1; i <= add.Count; i++)
-                        if (add[i].InternalName == ButtonId) have = true;
+                    for (int i = 1; i <= addInsTab.Count; i++)
+                        if (addInsTab[i].InternalName == ButtonId) have = true;
                     if (!have)
-                        add.AddButton(_button, null, null, PanelId, false, CommandBarButtonSizeEnum.kAlwaysSmallIcons);
+                        addInsTab.AddButton(_button, null, null, PanelId, false, CommandBarButtonSizeEnum.kAlwaysSmallIcons);
                 }
             }
             catch (Exception ex) { try { Log.Write("menu integration failed: " + ex); } catch { } }

@@ -17,7 +17,7 @@ namespace ReleaseCheckExpert
         /// Settings are read once, when the window is built. SaveSettings writes back to this same
         /// object.
         /// </summary>
-        private readonly Settings _s = Settings.Load();
+        private readonly Settings _settings = Settings.Load();
 
         private readonly CheckedListBox _checks = new CheckedListBox { CheckOnClick = true, BorderStyle = BorderStyle.None, IntegralHeight = false };
         private readonly ComboBox _scope = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
@@ -65,10 +65,10 @@ namespace ReleaseCheckExpert
             _checks.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             left.Controls.Add(_checks);
 
-            GroupBox gb = new GroupBox { Text = "What to check", Location = new Point(14, 346), Size = new Size(290, 70), Anchor = AnchorStyles.Left | AnchorStyles.Bottom };
+            GroupBox scopeBox = new GroupBox { Text = "What to check", Location = new Point(14, 346), Size = new Size(290, 70), Anchor = AnchorStyles.Left | AnchorStyles.Bottom };
             _scope.SetBounds(10, 24, 270, 26);
             _scope.Items.AddRange(new object[] { "Active document + its references", "Active document only", "All open documents" });
-            gb.Controls.Add(_scope);
+            scopeBox.Controls.Add(_scope);
 
             GroupBox opt = new GroupBox { Text = "Options", Location = new Point(14, 424), Size = new Size(290, 150), Anchor = AnchorStyles.Left | AnchorStyles.Bottom };
             _skipLib.SetBounds(10, 22, 270, 24);
@@ -114,15 +114,15 @@ namespace ReleaseCheckExpert
             foreach (Button b in new[] { _csv, _html, _copy }) b.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             _csv.Enabled = _html.Enabled = _copy.Enabled = false;
 
-            Controls.AddRange(new Control[] { title, sub, _license, _licBtn, left, gb, opt, _summary, _list, _run, _bar, _status, _csv, _html, _copy });
+            Controls.AddRange(new Control[] { title, sub, _license, _licBtn, left, scopeBox, opt, _summary, _list, _run, _bar, _status, _csv, _html, _copy });
 
             // Load state.
-            foreach (CheckDef c in Checks.All) _checks.Items.Add(c.Title, !_s.Disabled.Contains(c.Id));
+            foreach (CheckDef c in Checks.All) _checks.Items.Add(c.Title, !_settings.Disabled.Contains(c.Id));
             // Scope is an index into the three items above. RunChecks treats index 2 as "All open
             // documents".
-            _scope.SelectedIndex = _s.Scope;
-            _skipLib.Checked = _s.SkipLibrary;
-            _required.Text = _s.RequiredProps;
+            _scope.SelectedIndex = _settings.Scope;
+            _skipLib.Checked = _settings.SkipLibrary;
+            _required.Text = _settings.RequiredProps;
 
             ToolTip tip = new ToolTip { AutoPopDelay = 12000 };
             _checks.MouseMove += delegate(object s, MouseEventArgs e)
@@ -210,14 +210,14 @@ namespace ReleaseCheckExpert
         private void SaveSettings()
         {
             // With no selection, SelectedIndex is -1, so 0 is stored in its place.
-            _s.Scope = Math.Max(0, _scope.SelectedIndex);
-            _s.SkipLibrary = _skipLib.Checked;
-            _s.RequiredProps = _required.Text;
+            _settings.Scope = Math.Max(0, _scope.SelectedIndex);
+            _settings.SkipLibrary = _skipLib.Checked;
+            _settings.RequiredProps = _required.Text;
             // The disabled set is rebuilt from the current ticks, not merged with what was stored
             // before.
-            _s.Disabled.Clear();
-            for (int i = 0; i < Checks.All.Length; i++) if (!_checks.GetItemChecked(i)) _s.Disabled.Add(Checks.All[i].Id);
-            _s.Save();
+            _settings.Disabled.Clear();
+            for (int i = 0; i < Checks.All.Length; i++) if (!_checks.GetItemChecked(i)) _settings.Disabled.Add(Checks.All[i].Id);
+            _settings.Save();
         }
 
         // ----- Running -----
@@ -235,7 +235,7 @@ namespace ReleaseCheckExpert
                 new LicenseForm().ShowDialog(this); UpdateLicense();
                 if (!Licensing.CanRun) return;
             }
-            // Settings are saved before the run because Runner receives _s and reads the current
+            // Settings are saved before the run because Runner receives _settings and reads the current
             // options from it.
             SaveSettings();
 
@@ -245,7 +245,7 @@ namespace ReleaseCheckExpert
             Cursor = Cursors.WaitCursor;
             try
             {
-                Runner r = new Runner(_app, _s);
+                Runner r = new Runner(_app, _settings);
                 // The run is synchronous on the UI thread. DoEvents lets the progress bar and
                 // status label repaint. Maximum is at least 1, so n = 0 still works, and Value is
                 // clamped so it never exceeds Maximum.

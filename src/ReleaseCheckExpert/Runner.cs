@@ -12,34 +12,34 @@ internal sealed class Runner {
     private const string LibraryPropertySet = "Content Library Component Properties";
 
     private readonly Inventor.Application _app;
-    private readonly Settings _s;
+    private readonly Settings _settings;
 
-    public Runner(Inventor.Application app, Settings s) {
+    public Runner(Inventor.Application app, Settings settings) {
         _app = app;
-        _s = s;
+        _settings = settings;
     }
 
     /// <summary>progress(i, n, name) is called before document i of n is checked.</summary>
     public RunResult Run(Action<int, int, string> progress) {
         var docs = new List<Document>();
-        if (_s.Scope == 2) {
+        if (_settings.Scope == 2) {
             foreach (Document d in _app.Documents) docs.Add(d);
         }
         else {
             docs.Add(_app.ActiveDocument);
-            if (_s.Scope == 0) foreach (Document d in _app.ActiveDocument.AllReferencedDocuments) docs.Add(d);
+            if (_settings.Scope == 0) foreach (Document d in _app.ActiveDocument.AllReferencedDocuments) docs.Add(d);
         }
-        if (_s.SkipLibrary) docs.RemoveAll(d => PropertySetsOf(d).Any(p => p.Name == LibraryPropertySet));
+        if (_settings.SkipLibrary) docs.RemoveAll(d => PropertySetsOf(d).Any(p => p.Name == LibraryPropertySet));
 
-        var res = new RunResult { Documents = docs.Count, ScopeText = ScopeNames[_s.Scope] };
-        string[] required = _s.RequiredProps.Split(',').Select(p => p.Trim()).Where(p => p.Length > 0).ToArray();
+        var res = new RunResult { Documents = docs.Count, ScopeText = ScopeNames[_settings.Scope] };
+        string[] required = _settings.RequiredProps.Split(',').Select(p => p.Trim()).Where(p => p.Length > 0).ToArray();
         for (int i = 0; i < docs.Count; i++) {
             Document d = docs[i];
             progress(i + 1, docs.Count, d.DisplayName);
-            if (!_s.Disabled.Contains(Checks.MissingReferences))
+            if (!_settings.Disabled.Contains(Checks.MissingReferences))
                 foreach (FileDescriptor f in d.File.ReferencedFileDescriptors)
                     if (f.ReferenceMissing) Add(res, d, Checks.MissingReferences, Severity.Error, "Missing reference: " + f.FullFileName);
-            if (!_s.Disabled.Contains(Checks.RequiredProperties))
+            if (!_settings.Disabled.Contains(Checks.RequiredProperties))
                 foreach (string name in required) {
                     Property p = PropertySetsOf(d).SelectMany(set => set.Cast<Property>())
                         .FirstOrDefault(x => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase));
