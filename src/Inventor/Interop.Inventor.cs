@@ -1,15 +1,9 @@
 namespace Inventor
 {
-    using System;
-    using System.CodeDom.Compiler;
-    using System.Diagnostics.CodeAnalysis;
-    using System.Drawing.Design;
     using System.Reflection;
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
     using System.Collections;
-    using System.Windows.Forms;
-    using System.Security;
 
 
 
